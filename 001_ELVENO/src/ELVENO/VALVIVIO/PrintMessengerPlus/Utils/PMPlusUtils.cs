@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
+using System.Reflection;
 using PrintMessengerPlus;
 using ELVENO.VALVIVIO.PrintMessengerPlus.Utils.ExceptionLogger;
 
@@ -217,6 +218,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
                 // Persist to the config file in the bin folder
                 cc.Save(ConfigurationSaveMode.Modified, true);
                 ConfigurationManager.RefreshSection("appSettings");
+                ReloadConfigurationOnMono();
 
                 return 1;
             }
@@ -247,12 +249,26 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
                 // Persist to the config file in the bin folder
                 cc.Save(ConfigurationSaveMode.Modified, true);
                 ConfigurationManager.RefreshSection("appSettings");
+                ReloadConfigurationOnMono();
 
                 return 1;
             }
             catch (Exception)
             {
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// Mono's RefreshSection does nothing, and its web services put in a configuration system that caches the settings,
+        /// so a new client configuration system is put in for the saved file to be read again
+        /// </summary>
+        private static void ReloadConfigurationOnMono()
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                object clientSystem = Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
+                typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, clientSystem);
             }
         }
 

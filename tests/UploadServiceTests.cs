@@ -59,7 +59,6 @@ namespace Tests
         [Fact]
         public void WrongPasswordIsASoapFault()
         {
-            string password = ConfigurationManager.AppSettings["Password"];
             Settings.With("Password", PMPlusUtils.EncryptData("wrong", ELVENO.VALVIVIO.PrintMessengerPlus.Constants.PMConstants.PWD_PASSPHRASE), () =>
                 Assert.Throws<SoapException>(() => new LoginDetails().CheckIsUpdateAvailable()));
         }

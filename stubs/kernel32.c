@@ -45,19 +45,27 @@ static void ini_free(ini_t *ini)
     free(ini->lines);
 }
 
+/* Narrows [*s, *end) to leave out white space at both ends. */
+static void trim(const char **s, const char **end)
+{
+    while (*s < *end && isspace((unsigned char)**s))
+        (*s)++;
+    while (*end > *s && isspace((unsigned char)(*end)[-1]))
+        (*end)--;
+}
+
 /* Bounds of s without its leading and trailing white space. */
 static const char *trimmed(const char *s, const char **end)
 {
-    while (isspace((unsigned char)*s))
-        s++;
     *end = s + strlen(s);
-    while (*end > s && isspace((unsigned char)(*end)[-1]))
-        (*end)--;
+    trim(&s, end);
     return s;
 }
 
+/* Whether [s, end), without white space at its ends, is name, matched without regard to case. */
 static int same(const char *s, const char *end, const char *name)
 {
+    trim(&s, &end);
     return (size_t)(end - s) == strlen(name) && strncasecmp(s, name, end - s) == 0;
 }
 
@@ -70,28 +78,14 @@ static int is_section(const char *line)
 static int is_section_named(const char *line, const char *section)
 {
     const char *end, *s = trimmed(line, &end);
-    if (*s != '[' || end == s || end[-1] != ']')
-        return 0;
-    s = trimmed(s + 1, &end);
-    const char *close = strrchr(s, ']');
-    while (close > s && isspace((unsigned char)close[-1]))
-        close--;
-    return same(s, close, section);
+    return *s == '[' && end[-1] == ']' && end - s >= 2 && same(s + 1, end - 1, section);
 }
 
 /* The value of key when line is "key = value", else NULL. */
 static const char *value_of(const char *line, const char *key)
 {
-    const char *eq = strchr(line, '='), *end, *s;
-    if (!eq)
-        return NULL;
-    s = line;
-    while (isspace((unsigned char)*s))
-        s++;
-    end = eq;
-    while (end > s && isspace((unsigned char)end[-1]))
-        end--;
-    return same(s, end, key) ? eq + 1 : NULL;
+    const char *eq = strchr(line, '=');
+    return eq && same(line, eq, key) ? eq + 1 : NULL;
 }
 
 /* Index of the section's header line, or -1. */

@@ -3,7 +3,7 @@ using System.Configuration;
 using ELVENO.VALVIVIO.PrintMessengerPlus.Utils;
 using Xunit;
 
-// The tests share the exe config (Tests.dll.config, a copy of App.config) and files beside it.
+// The tests share the exe config (xunit.console.exe.config, a copy of App.config) and files beside it.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests

@@ -31,7 +31,7 @@ namespace Tests
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             string ini = Path.Combine(dir, "Setup.ini"), config = Path.Combine(dir, "PrintMessengerPlus.exe.config");
             File.WriteAllText(ini, "[launcher]\r\nversion = 2.1.0.0\r\nEndPointURL=http://localhost/svc.asmx\r\n[Branding]\r\nWindow Title=\"My Title\"\r\n");
-            File.WriteAllText(config, "<configuration><appSettings>" +
+            File.WriteAllText(config, "<configuration><!-- settings --><appSettings><clear /><!-- paths -->" +
                 "<add key=\"Version\" value=\"1.0\" /><add key=\"EndPointURL\" value=\"x\" /><add key=\"UseSSL\" value=\"1\" />" +
                 "<add key=\"WindowTitle\" value=\"x\" /><add key=\"EncryptPDF\" value=\"1\" /><add key=\"SaveLogin\" value=\"1\" />" +
                 "<add key=\"BrandingImgPath\" value=\"/branding/banner.bmp\" /><add key=\"Culture\" value=\"da-DK\" />" +

@@ -64,16 +64,15 @@ namespace UpdateConfigFromIni
 
                 // Only direct children of the root are scanned, and only an element named exactly
                 // "appSettings" (case-sensitive) is updated.
-                foreach (XmlElement element in document.DocumentElement)
+                foreach (XmlNode element in document.DocumentElement)
                 {
                     if (element.Name.Equals("appSettings"))
                     {
                         foreach (XmlNode node in element.ChildNodes)
                         {
-                            // This comment node has no attributes, so it is skipped before
-                            // Attributes[0] is read below; every other child is expected to be an
-                            // element with at least two attributes.
-                            if (node.InnerText.Trim() != "BELOW LIMITS # OF LINES IN THE ERROR LOG FILE")
+                            // Comments and elements with fewer than two attributes (clear, remove)
+                            // are skipped before Attributes[0] and Attributes[1] are read below.
+                            if (node is XmlElement && node.Attributes.Count > 1)
                             {
                                 //Update the app version
                                 if (node.Attributes[0].Value.Equals("Version"))
@@ -178,8 +177,7 @@ namespace UpdateConfigFromIni
                                 //Set the error log length
                                 if (node.Attributes[0].Value.Equals("ErrorLogLength"))
                                 {
-                                    // The maximum number of lines kept in the error log file,
-                                    // matching the skipped comment above.
+                                    // The maximum number of lines kept in the error log file.
                                     node.Attributes[1].Value = "2000";
                                 }
 

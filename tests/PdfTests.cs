@@ -68,8 +68,9 @@ namespace Tests
             File.Move(Path.Combine(pdfs, name + "b.pdf"), Path.Combine(folder, "b.pdf"));
 
             string merged = Path.Combine(Path.GetTempPath(), name + ".pdf");
-            CycloneInterface.MergePDFDocuments(1, folder, merged, string.Empty);
+            Assert.Equal(0, CycloneInterface.MergePDFDocuments(1, folder, merged, string.Empty));
             Assert.Equal(3, PMPlusUtils.GetNoOfPagesPDF(merged));
+            Assert.NotEqual(0, CycloneInterface.MergePDFDocuments(1, folder + "missing", merged, string.Empty));
         }
 
         [Fact]
@@ -79,8 +80,9 @@ namespace Tests
             Convert(name, 1);
             string pdf = Path.Combine(UserFolder("PDFFileDir"), name + ".pdf");
 
-            CycloneInterface.RemovePDFWatermark(2, pdf, folder + "\\");
+            Assert.Equal(0, CycloneInterface.RemovePDFWatermark(2, pdf, folder + "\\"));
             Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(Path.Combine(folder, name + ".pdf")));
+            Assert.NotEqual(0, CycloneInterface.RemovePDFWatermark(2, pdf + ".missing", folder + "\\"));
         }
     }
 }

@@ -18,6 +18,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Cyclone
         public static int MergePDFDocuments(int OpnFlag, string pdfInFiles, string pdfOutFile, string cycloneExePath)
         {
             Process psProcess = new Process();
+            int exitCode = -1;
             try
             {
                 string cmdArgs = string.Empty;
@@ -48,6 +49,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Cyclone
                             newProcess.BeginOutputReadLine();
                             newProcess.BeginErrorReadLine();
                             newProcess.WaitForExit();
+                            exitCode = newProcess.ExitCode;
                         }
                         else
                         {
@@ -59,7 +61,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Cyclone
                         PMPlusUtils.LogException(new Exception(string.Format("Error running PMCyclonePDFInterface exe! Process path-{0}, Command Args-{1}, Exception Details-{2} ", newProcess.StartInfo.FileName, cmdArgs, ex.ToString())));
                     }
                 }
-                return 0;
+                return exitCode;
             }
             catch (Exception)
             {
@@ -83,6 +85,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Cyclone
         public static int RemovePDFWatermark(int OpnFlag, string pdfInFiles, string pdfOutPath)
         {
             Process psProcess = new Process();
+            int exitCode = -1;
             try
             {
                 string cmdArgs = string.Empty;
@@ -109,6 +112,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Cyclone
                             newProcess.BeginOutputReadLine();
                             newProcess.BeginErrorReadLine();
                             newProcess.WaitForExit();
+                            exitCode = newProcess.ExitCode;
                         }
                         else
                         {
@@ -120,7 +124,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Cyclone
                         PMPlusUtils.LogException(new Exception(string.Format("Error running PMCyclonePDFInterface exe! Process path-{0}, Command Args-{1}, Exception Details-{2} ", newProcess.StartInfo.FileName, cmdArgs, ex.ToString())));
                     }
                 }
-                return 0;
+                return exitCode;
             }
             catch (Exception)
             {

@@ -130,7 +130,7 @@ namespace Tests
         [Fact]
         public void SecureProtocolsComeFromTheConfiguredList()
         {
-            Settings.With("SupportedSecureProtocols", "Tls11,tls12", () =>
+            Settings.With("SupportedSecureProtocols", "Tls11, tls12", () =>
             {
                 SecurityProtocolSettings.SetSecureProtols();
                 Assert.Equal(SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12, ServicePointManager.SecurityProtocol);

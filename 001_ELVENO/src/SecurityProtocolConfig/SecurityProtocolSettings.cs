@@ -29,7 +29,7 @@ namespace SecurityProtocolConfig
                 string[] protocols = sp.Split(new char[] { ',' });
                 foreach (string protocolCode in protocols)
                 {
-                    string pc = protocolCode.ToUpperInvariant();
+                    string pc = protocolCode.Trim().ToUpperInvariant();
                     System.Net.SecurityProtocolType pt;
                     if (!dictionaryOfProtocols.TryGetValue(pc, out pt))
                     {

@@ -117,17 +117,20 @@ namespace PrintMessengerPlus
                 catch (System.NullReferenceException)
                 {
                     System.Windows.Forms.MessageBox.Show("Save Login details to check for the update.\n\nIf you need further assistance, please contact system administrator.", "Login Failed!");
+                    throw;
                 }
                 catch (System.Web.Services.Protocols.SoapException se)
                 {
                     System.Windows.Forms.MessageBox.Show(PMPlusUtils.GetString("MsgTxtUnableToLogin", cultureName) + "\n" + PMPlusUtils.GetString("MsgTxtIncorrectLoginSupport", cultureName),
                         PMPlusUtils.GetString("MsgCptIncorrectLogin", cultureName));
                     PMPlusUtils.LogException(se);
+                    throw;
                 }
                 catch (System.Exception ex)
                 {
                     System.Windows.Forms.MessageBox.Show(PMPlusUtils.GetString("MsgTxtUnableToCheck", cultureName) + "\n" + ex.Message, PMPlusUtils.GetString("MsgCptUnableToCheck", cultureName));
                     PMPlusUtils.LogException(ex);
+                    throw;
                 }
             }
         }
@@ -147,6 +150,7 @@ namespace PrintMessengerPlus
             {
                 pnlCheckingUpdate.Visible = false;
                 btnDownload.Enabled = false;
+                lblChecking.Text = PMPlusUtils.GetString("MsgTxtUnableToCheck", cultureName);
             }
             else
             {
@@ -203,8 +207,8 @@ namespace PrintMessengerPlus
         {
             pgbDownload.Visible = false;
             btnDownload.Enabled = false;
-            lblChecking.Text = PMPlusUtils.GetString("LblTxtDownloadComplete", cultureName);
-            lnklblDownloadPath.Visible = true;
+            lblChecking.Text = PMPlusUtils.GetString(e.Error == null ? "LblTxtDownloadComplete" : "MsgTxtUnableToDwld", cultureName);
+            lnklblDownloadPath.Visible = e.Error == null;
 
             if (!cancelInstall && e.Error == null)
             {

@@ -486,7 +486,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
             if (idx != -1)
             {
                 removeText = tmpFN.Substring(idx, tmpFN.Length - idx);
-                return tmpFN.Replace(removeText, string.Empty).Replace(".xlsx", string.Empty).Replace(".xls", string.Empty).Replace("Microsoft PowerPoint -", string.Empty).Replace("Microsoft Word -", string.Empty).Replace("[Compatibility Mode]", string.Empty).Trim();
+                return tmpFN.Substring(0, tmpFN.Length - removeText.Length).Replace(".xlsx", string.Empty).Replace(".xls", string.Empty).Replace("Microsoft PowerPoint -", string.Empty).Replace("Microsoft Word -", string.Empty).Replace("[Compatibility Mode]", string.Empty).Trim();
             }
             else
             {

@@ -27,7 +27,7 @@ namespace UpdateConfigFromIni
             // A missing section, key or file yields an empty string; values longer than 254
             // characters are cut to fit the 255-character buffer.
             GetPrivateProfileString(Section, Key, String.Empty, buffer,
-                                            255, configPath);
+                                            buffer.Capacity, configPath);
             return buffer.ToString();
         }
     }

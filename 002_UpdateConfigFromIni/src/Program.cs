@@ -60,7 +60,7 @@ namespace UpdateConfigFromIni
                 XmlDocument document = new XmlDocument();
 
                 //Loading the config file to XmlDocument object
-                document.Load(args[1].ToString());
+                document.Load(args[1]);
 
                 // Only direct children of the root are scanned, and only an element named exactly
                 // "appSettings" (case-sensitive) is updated.
@@ -250,7 +250,7 @@ namespace UpdateConfigFromIni
                 }
 
                 //Save the config file
-                document.Save(args[1].ToString());
+                document.Save(args[1]);
 
                 // The document is saved to the same path it was loaded from, so the original file
                 // is replaced in place.

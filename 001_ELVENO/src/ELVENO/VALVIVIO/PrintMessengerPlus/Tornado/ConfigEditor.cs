@@ -39,7 +39,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Tornado
         public string ConfigReadValue(string Section, string Key)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, string.Empty, temp, 255, this.configPath);
+            GetPrivateProfileString(Section, Key, string.Empty, temp, temp.Capacity, this.configPath);
             return temp.ToString();
         }
     }

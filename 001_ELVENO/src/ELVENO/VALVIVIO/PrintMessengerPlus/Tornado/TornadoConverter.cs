@@ -103,11 +103,10 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Tornado
             }
         }
 
-        private string MovePDF(string outPDFFolder, string sourcePDFPath)
+        private string MovePDF(string outPDFPath, string sourcePDFPath)
         {
             try
             {
-                string outPDFPath = outPDFFolder;
                 System.IO.File.Move(sourcePDFPath, outPDFPath);
                 return outPDFPath;
             }

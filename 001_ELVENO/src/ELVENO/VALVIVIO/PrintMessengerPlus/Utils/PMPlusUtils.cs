@@ -399,14 +399,12 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
                     PMPlusUtils.LogException(ex);
                 }
 
-                string cultureName;
-                cultureName = cultureCode;
+                string cultureName = cultureCode;
                 if (cultureName.Trim() == string.Empty)
                     cultureName = "en-US";
 
                 CultureInfo useCulture = new CultureInfo(cultureName);
-                ResourceManager Rm;
-                Rm = new ResourceManager("PrintMessengerPlus.Resources.Resource", typeof(PMPlusUtils).Assembly);
+                ResourceManager Rm = new ResourceManager("PrintMessengerPlus.Resources.Resource", typeof(PMPlusUtils).Assembly);
 
                 return Rm.GetString(resourceKey, useCulture);
             }

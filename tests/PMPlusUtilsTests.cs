@@ -132,11 +132,11 @@ namespace Tests
         {
             Settings.With("SupportedSecureProtocols", "Tls11, tls12", () =>
             {
-                SecurityProtocolSettings.SetSecureProtols();
+                SecurityProtocolSettings.SetSecureProtocols();
                 Assert.Equal(SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12, ServicePointManager.SecurityProtocol);
             });
             Settings.With("SupportedSecureProtocols", "Tls12,Ssl9", () =>
-                Assert.Contains("SSL9", Assert.Throws<Exception>(() => SecurityProtocolSettings.SetSecureProtols()).Message));
+                Assert.Contains("SSL9", Assert.Throws<Exception>(() => SecurityProtocolSettings.SetSecureProtocols()).Message));
         }
     }
 }

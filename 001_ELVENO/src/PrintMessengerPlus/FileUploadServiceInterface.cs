@@ -50,7 +50,7 @@ namespace PrintMessengerPlus
                 {
                     // Protocols are set before the first request so the secure connection can be
                     // negotiated.
-                    SecurityProtocolConfig.SecurityProtocolSettings.SetSecureProtols();
+                    SecurityProtocolConfig.SecurityProtocolSettings.SetSecureProtocols();
                     FileUploadService obj = AllocateServiceObject();
                     ms_configData = obj.GetAdvancedPrintMessengerConfigurationData(SiteKey);
                     if (null != ms_configData && ms_configData.UseAdvancedConfiguration && ms_configData.UseStringOverrides())

@@ -50,7 +50,7 @@ namespace PrintMessengerPlus
 		/// <param name="c">The System.Windows.Forms.Control to use.</param>
 		/// <param name="message">The message string to show.</param>
 		public static Boolean ShowMessageBox(Control c, String message) {
-			Boolean y = false;
+			Boolean shown = false;
 			// Null, empty and whitespace-only messages return false without touching the control.
 			if (String.IsNullOrWhiteSpace(message)) {
 				return false;
@@ -62,12 +62,12 @@ namespace PrintMessengerPlus
 						// MessageBox is modal there and this call returns only after the user
 						// closes it.
 						c.Invoke(ms_smd, message);
-						y = true;
+						shown = true;
 					}
 					catch { }
 				}
 				// True only when Invoke returned without throwing.
-				return y;
+				return shown;
 			}
 		}
 
@@ -78,7 +78,7 @@ namespace PrintMessengerPlus
 		/// <param name="message">The message string to show.</param>
 		/// <param name="caption">The caption string to show.</param>
 		public static Boolean ShowMessageBox(Control c, String message, String caption) {
-			Boolean y = false;
+			Boolean shown = false;
 			if (String.IsNullOrWhiteSpace(message)) {
 				return false;
 			}
@@ -87,11 +87,11 @@ namespace PrintMessengerPlus
 					try {
 						// A null caption is passed through unchanged; only the message is checked.
 						c.Invoke(ms_smcd, message, caption);
-						y = true;
+						shown = true;
 					}
 					catch { }
 				}
-				return y;
+				return shown;
 			}
 		}
 

@@ -6,7 +6,7 @@ namespace SecurityProtocolConfig
 {
     public class SecurityProtocolSettings
     {
-        public static void SetSecureProtols()
+        public static void SetSecureProtocols()
         {
             const string protocolKey = "SupportedSecureProtocols";
             try

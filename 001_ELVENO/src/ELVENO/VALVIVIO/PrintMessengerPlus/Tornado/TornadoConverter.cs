@@ -41,7 +41,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Tornado
 
                 string cmdLine = string.Empty;
                 string executablePath = Application.StartupPath + "\\tornadoo.exe";
-                string outFile1 = System.IO.Path.GetDirectoryName(inFile) + "\\pdfout.pdf";
+                string pdfOutFile = System.IO.Path.GetDirectoryName(inFile) + "\\pdfout.pdf";
                 string configFilePath = Application.StartupPath + "\\Tornado.cfg";
 
                 if (ConfigurationManager.AppSettings["OEM"] == "1" || ConfigurationManager.AppSettings["EncryptPDF"] == "1")
@@ -52,11 +52,11 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Tornado
                         rng.GetBytes(seedBytes);
                     }
                     int customData = BitConverter.ToInt32(seedBytes, 0) & int.MaxValue;
-                    cmdLine = " -Q \"" + configFilePath + "\" -W\"/CustomData=" + customData.ToString() + "\" -A -0 \"" + inFile + "\" -N\"" + outFile1 + "\"";
+                    cmdLine = " -Q \"" + configFilePath + "\" -W\"/CustomData=" + customData.ToString() + "\" -A -0 \"" + inFile + "\" -N\"" + pdfOutFile + "\"";
                 }
                 else
                 {
-                    cmdLine = " -Q \"" + configFilePath + "\" -A -0 \"" + inFile + "\" -N\"" + outFile1 + "\"";
+                    cmdLine = " -Q \"" + configFilePath + "\" -A -0 \"" + inFile + "\" -N\"" + pdfOutFile + "\"";
                 }
 
                 using (Process newProcess = new Process())
@@ -89,7 +89,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Tornado
                     }
                 }
 
-                return MovePDF(outFile, outFile1);
+                return MovePDF(outFile, pdfOutFile);
             }
             catch (Exception)
             {

@@ -508,8 +508,8 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
 
         public static string ConvertToShortPath(string inFileName)
         {
-            StringBuilder shortaPath = new StringBuilder(255);
-            int i = GetShortPathName(inFileName, shortaPath, shortaPath.Capacity);
+            StringBuilder shortPath = new StringBuilder(255);
+            int i = GetShortPathName(inFileName, shortPath, shortPath.Capacity);
 
             if (i == 0)
             {
@@ -517,7 +517,7 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
             }
             else
             {
-                return shortaPath.ToString();
+                return shortPath.ToString();
             }
         }
 

@@ -477,14 +477,11 @@ namespace ELVENO.VALVIVIO.PrintMessengerPlus.Utils
         /// <returns>file name</returns>
         public static string FormatFileName(string inFileName)
         {
-            string removeText = string.Empty;
-
             string tmpFN = inFileName.Replace(".pdf", string.Empty);
             int idx = tmpFN.LastIndexOf("_");
             if (idx != -1)
             {
-                removeText = tmpFN.Substring(idx, tmpFN.Length - idx);
-                return tmpFN.Substring(0, tmpFN.Length - removeText.Length).Replace(".xlsx", string.Empty).Replace(".xls", string.Empty).Replace("Microsoft PowerPoint -", string.Empty).Replace("Microsoft Word -", string.Empty).Replace("[Compatibility Mode]", string.Empty).Trim();
+                return tmpFN.Substring(0, idx).Replace(".xlsx", string.Empty).Replace(".xls", string.Empty).Replace("Microsoft PowerPoint -", string.Empty).Replace("Microsoft Word -", string.Empty).Replace("[Compatibility Mode]", string.Empty).Trim();
             }
             else
             {
